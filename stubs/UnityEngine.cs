@@ -63,8 +63,6 @@ namespace UnityEngine
             foreach (var w in waits.Where(w => w.frame < frame && now + tolerance >= w.due).ToList())
             {
                 waits.Remove(w);
-                if (!w.owner)
-                    continue;
                 if (w.routine != null)
                     Step(w.owner, w.routine);
                 else
