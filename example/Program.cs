@@ -69,8 +69,8 @@ public static class Game
         }
         else if (line.Trim() == "look")
         {
-            foreach (GameObject card in game_man ? game_man.table : new List<GameObject>())
-                if (card)
+            if (game_man)
+                foreach (GameObject card in game_man.table.Where(c => c))
                     Console.WriteLine(string.Format(inv, "{0} {1} {2}", card.transform.position.x, card.transform.position.y, card.GetComponent<CardDetail>().card_name));
         }
         else
@@ -187,9 +187,9 @@ public static class Game
 
         game.obj_card = Make("Card", Make("Prefabs", null, false));
         game.obj_card.tag = "Card";
-        game.obj_card.AddComponent<BoxCollider2D>().size = new Vector2(1.6f, 1.2f);
         CardDetail card = game.obj_card.AddComponent<CardDetail>();
-        card.col = game.obj_card.GetComponent<BoxCollider2D>();
+        card.col = game.obj_card.AddComponent<BoxCollider2D>();
+        card.col.size = new Vector2(1.6f, 1.2f);
         card.card_anim = game.obj_card.AddComponent<Animator>();
         card.sfx_player = game.obj_card.AddComponent<AudioSource>();
         card.sfx_open_card = new AudioClip("open");
