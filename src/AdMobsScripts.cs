@@ -117,6 +117,7 @@ public class AdMobsScripts : MonoBehaviour
         {
             ad_intertitial.Show();
             Debug.Log("Interstitial_Ads_showing");
+            ReqIntertitial();
             RandomIntertitialTimes();
         }
         else{

@@ -37,17 +37,23 @@ namespace GoogleMobileAds.Api
         public void Hide() => Engine.Log("banner hidden");
     }
 
+    // A loaded interstitial is good for one show; the next needs a new LoadAd.
     public class InterstitialAd
     {
+        bool loaded;
+
         public InterstitialAd(string adUnitId)
         {
         }
 
-        public void LoadAd(AdRequest request)
-        {
-        }
+        public void LoadAd(AdRequest request) => loaded = true;
 
-        public void Show() => Engine.Log("interstitial shown");
+        public void Show()
+        {
+            if (loaded)
+                Engine.Log("interstitial shown");
+            loaded = false;
+        }
     }
 
     public class Reward : EventArgs

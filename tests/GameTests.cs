@@ -96,6 +96,9 @@ public class GameTests
         AdMobsScripts.instance.ShowInterstitialAds();
         Assert.Contains("interstitial shown", trace.ToString());
         Assert.InRange(PlayerPrefs.GetInt("InitialTime"), 2, 4);
+        for (int i = PlayerPrefs.GetInt("InitialTime"); i > 0; i--)
+            AdMobsScripts.instance.ShowInterstitialAds();
+        Assert.Equal(2, Regex.Matches(trace.ToString(), "interstitial shown").Count);
     }
 
     [Fact]
