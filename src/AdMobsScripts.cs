@@ -12,7 +12,7 @@ public class AdMobsScripts : MonoBehaviour
     public string code_video;
 
     private BannerView ad_banner;
-    private InterstitialAd ad_intertitial;
+    private InterstitialAd ad_interstitial;
     private RewardBasedVideoAd ad_video;
 
     public bool isShowInitial;
@@ -39,7 +39,7 @@ public class AdMobsScripts : MonoBehaviour
         ad_video = RewardBasedVideoAd.Instance;
 
         ReqBanner();
-        ReqIntertitial();
+        ReqInterstitial();
 
         if (isShowInitial == false)
             HideBannerAds();
@@ -64,11 +64,11 @@ public class AdMobsScripts : MonoBehaviour
         else
         {
             PlayerPrefs.SetInt("FirstTime", 1);
-            RandomIntertitialTimes();
+            RandomInterstitialTimes();
         }
     }
 
-    public void RandomIntertitialTimes()
+    public void RandomInterstitialTimes()
     {
         // The int overload of Random.Range excludes its upper bound, so the count is 2, 3 or 4.
         initial_time = UnityEngine.Random.Range(2, 5);
@@ -82,11 +82,11 @@ public class AdMobsScripts : MonoBehaviour
         ad_banner.LoadAd(request);
     }
 
-    void ReqIntertitial()
+    void ReqInterstitial()
     {
-        ad_intertitial = new InterstitialAd(code_interstitial);
+        ad_interstitial = new InterstitialAd(code_interstitial);
         AdRequest request = new AdRequest.Builder().Build();
-        ad_intertitial.LoadAd(request);
+        ad_interstitial.LoadAd(request);
     }
 
     void ReqVideo()
@@ -115,10 +115,10 @@ public class AdMobsScripts : MonoBehaviour
 
         if (initial_time <= 0)
         {
-            ad_intertitial.Show();
+            ad_interstitial.Show();
             Debug.Log("Interstitial_Ads_showing");
-            ReqIntertitial();
-            RandomIntertitialTimes();
+            ReqInterstitial();
+            RandomInterstitialTimes();
         }
         else{
             // Saving the remaining count lets it carry over to the next session.

@@ -27,14 +27,14 @@ public class PlayerControl : MonoBehaviour
                 Vector2 pos = new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y);
                 // A zero direction with distance 0 returns the Collider2D under the point; matched
                 // cards are skipped because their colliders are disabled.
-                RaycastHit2D hit_ = Physics2D.Raycast(pos, Vector2.zero, 0);
+                RaycastHit2D hit = Physics2D.Raycast(pos, Vector2.zero, 0);
 
-                if (hit_)
+                if (hit)
                 {
                     // The card prefab must carry the "Card" tag.
-                    if (hit_.transform.tag == "Card" && isCanSelect)
+                    if (hit.transform.tag == "Card" && isCanSelect)
                     {
-                        CardDetail tmp_script_selected = hit_.transform.gameObject.GetComponent<CardDetail>();
+                        CardDetail tmp_script_selected = hit.transform.gameObject.GetComponent<CardDetail>();
 
                         if (!isOnSelectProcess)
                         {
