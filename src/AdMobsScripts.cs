@@ -129,8 +129,6 @@ public class AdMobsScripts : MonoBehaviour
     
     void ShowVideoAdsHandler(object sender, GoogleMobileAds.Api.Reward args)
     {
-        string type = args.Type;
-        double amount = args.Amount;
     }
 
     void ShowVideoAds()

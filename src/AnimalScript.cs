@@ -41,9 +41,8 @@ public class AnimalScript : MonoBehaviour
             {
                 // Cleared first so the delayed Invoke is scheduled only once per arrival.
                 isAnimationStart = false;
-                float tmp_delay = Random.RandomRange(delay_gerak_kepala_min, delay_gerak_kepala_max);
                 // The string must match the method name exactly, or nothing runs.
-                Invoke("PlayAnimationMoveHead", tmp_delay);
+                Invoke("PlayAnimationMoveHead", Random.RandomRange(delay_gerak_kepala_min, delay_gerak_kepala_max));
             }
         }
     }

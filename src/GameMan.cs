@@ -188,8 +188,7 @@ public class GameMan : MonoBehaviour
     public void ClickBtnHome()
     {
         PlaySFX(sfx_click_button);
-        string tmp = "Back to menu?";
-        SummonConfirmationPanel(tmp);
+        SummonConfirmationPanel("Back to menu?");
         // 0 leads to the menu; any other value reloads "main".
         confirmation_code = 0;
     }
@@ -197,8 +196,7 @@ public class GameMan : MonoBehaviour
     public void ClickBtnRetry()
     {
         PlaySFX(sfx_click_button);
-        string tmp = "Retry?";
-        SummonConfirmationPanel(tmp);
+        SummonConfirmationPanel("Retry?");
         confirmation_code = 1;
     }
     
@@ -274,7 +272,6 @@ public class GameMan : MonoBehaviour
 
     public void ChangeWinningAnimalFace(GameObject tmp, Image pic)
     {
-        Image tmp_image = tmp.GetComponent<Image>();
-        tmp_image.sprite = pic.sprite;
+        tmp.GetComponent<Image>().sprite = pic.sprite;
     }
 }
