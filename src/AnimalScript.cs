@@ -67,12 +67,12 @@ public class AnimalScript : MonoBehaviour
 
         if(isRolling)
         {
-            transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+            transform.rotation = Quaternion.Euler(Vector3.zero);
         }
     }
 
     public void MakeZeroDegreeZ()
     {
-        transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+        transform.rotation = Quaternion.Euler(Vector3.zero);
     }
 }
