@@ -84,7 +84,7 @@ public class GameTests
     }
 
     [Fact]
-    public void InterstitialShowsOnTheCountthCallAndTheRestCarriesOver()
+    public void InterstitialShowsWhenTheCountRunsOutAndTheRestCarriesOver()
     {
         PlayerPrefs.SetInt("InitialTime", 2);
         Game.Start();
